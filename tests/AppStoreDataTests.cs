@@ -60,5 +60,73 @@ namespace ZalreLia.GameUpdate.Tests
 
 			Assert.Equal (" AppStoreBuildVersion : 1.1 , CurrentBuildVersion : 1.0 , TrackId : 42 , WhatsNew : Fixes , IsForceUpdateEnable : True , IsVersionChanged : True", data.Print ());
 		}
+
+		[Theory]
+		[InlineData ("2.0", "TRUE", true, true)]
+		[InlineData (" 1.0\t", "true", false, false)]
+		[InlineData ("2.0", "false", false, true)]
+		public void ForceUpdateCountsOnlyForAChangedVersion(string storeVersion, string isForceUpdate, bool forced, bool changed)
+		{
+			SetUp ("1.0", "0.0.0");
+			AppStoreData data = new AppStoreData (Response (storeVersion, isForceUpdate, "Fixes", "42"));
+
+			Assert.Equal (forced, data.IsForceUpdateEnable);
+			Assert.Equal (changed, data.IsAppStoreVersionChanged);
+		}
+
+		[Fact]
+		public void StoreVersionSavedAfterAnUpdateIsNotAChange()
+		{
+			SetUp ("1.0", "2.0");
+			AppStoreData data = new AppStoreData (Response ("2.0", "false", "Fixes", "42"));
+
+			Assert.False (data.IsAppStoreVersionChanged);
+		}
+
+		[Fact]
+		public void ErrorsAreSwallowed()
+		{
+			SetUp ("1.0", "0.0.0");
+			AppStoreData badForceUpdate = new AppStoreData (Response ("2.0", "yes", "Fixes", "42"));
+
+			Assert.False (badForceUpdate.IsForceUpdateEnable);
+			Assert.Null (badForceUpdate.WhatsNew);
+
+			Dictionary<string, object> response = Response ("2.0", "true", "Fixes", "42");
+			response["pluginSetting"] = "42";
+			AppStoreData badPluginSetting = new AppStoreData (response);
+
+			Assert.Null (badPluginSetting.AppStoreBuildVersion);
+			Assert.Null (badPluginSetting.CurrentBuildVersion);
+			Assert.Null (badPluginSetting.TrackId);
+			Assert.Null (badPluginSetting.WhatsNew);
+			Assert.False (badPluginSetting.IsForceUpdateEnable);
+			Assert.False (badPluginSetting.IsAppStoreVersionChanged);
+		}
+
+		[Fact]
+		public void MissingSectionsFallBackToDefaults()
+		{
+			SetUp ("1.0", "0.0.0");
+			AppStoreData data = new AppStoreData (new Dictionary<string, object> ());
+
+			Assert.Equal (string.Empty, data.AppStoreBuildVersion);
+			Assert.True (data.IsAppStoreVersionChanged);
+			Assert.Equal (string.Empty, data.TrackId);
+			Assert.False (data.IsForceUpdateEnable);
+		}
+
+		[Fact]
+		public void NullResponseLeavesEveryFieldAtItsDefault()
+		{
+			AppStoreData data = new AppStoreData (null);
+
+			Assert.Null (data.AppStoreBuildVersion);
+			Assert.Null (data.CurrentBuildVersion);
+			Assert.Null (data.TrackId);
+			Assert.Null (data.WhatsNew);
+			Assert.False (data.IsForceUpdateEnable);
+			Assert.False (data.IsAppStoreVersionChanged);
+		}
 	}
 }
