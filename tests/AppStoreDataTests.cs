@@ -24,6 +24,16 @@ namespace ZalreLia.GameUpdate.Tests
 			PlayerPrefs.SetString ("GameUpdate_SavedVersion", savedVersion);
 		}
 
+		private static void AssertUnset(AppStoreData data)
+		{
+			Assert.Null (data.AppStoreBuildVersion);
+			Assert.Null (data.CurrentBuildVersion);
+			Assert.Null (data.TrackId);
+			Assert.Null (data.WhatsNew);
+			Assert.False (data.IsForceUpdateEnable);
+			Assert.False (data.IsAppStoreVersionChanged);
+		}
+
 		[Fact]
 		public void ReadsResponseAndStoresVersions()
 		{
@@ -96,12 +106,7 @@ namespace ZalreLia.GameUpdate.Tests
 			response["pluginSetting"] = "42";
 			AppStoreData badPluginSetting = new AppStoreData (response);
 
-			Assert.Null (badPluginSetting.AppStoreBuildVersion);
-			Assert.Null (badPluginSetting.CurrentBuildVersion);
-			Assert.Null (badPluginSetting.TrackId);
-			Assert.Null (badPluginSetting.WhatsNew);
-			Assert.False (badPluginSetting.IsForceUpdateEnable);
-			Assert.False (badPluginSetting.IsAppStoreVersionChanged);
+			AssertUnset (badPluginSetting);
 		}
 
 		[Fact]
@@ -121,12 +126,7 @@ namespace ZalreLia.GameUpdate.Tests
 		{
 			AppStoreData data = new AppStoreData (null);
 
-			Assert.Null (data.AppStoreBuildVersion);
-			Assert.Null (data.CurrentBuildVersion);
-			Assert.Null (data.TrackId);
-			Assert.Null (data.WhatsNew);
-			Assert.False (data.IsForceUpdateEnable);
-			Assert.False (data.IsAppStoreVersionChanged);
+			AssertUnset (data);
 		}
 	}
 }
